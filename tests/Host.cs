@@ -1,6 +1,5 @@
 using System.IO;
 using GTA;
-using TrainerMenuScript;
 using Xunit;
 
 // The stand-in's world is static, so the tests run one at a time.

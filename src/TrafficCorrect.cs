@@ -67,8 +67,8 @@ namespace TrainerMenuScript
 
                 i++;
                 // i only advances on ticks below the cap; with 3, side cars come every third of
-                // those ticks.
-                if (i % VAR_ADDITIONAL == 0) //right,left every x frame
+                // those ticks, and with 0 never.
+                if (VAR_ADDITIONAL != 0 && i % VAR_ADDITIONAL == 0) //right,left every x frame
                 {
                     addVehicleUnit(permutePosition(playerPed.Position, 1)); //right
                     addVehicleUnit(permutePosition(playerPed.Position, 2)); //left
@@ -141,8 +141,8 @@ namespace TrainerMenuScript
         {
             Vector3 spawnPosition;
             float spawndist = VAR_SPAWNDISTANCE;
-            // velocity is a field, so it keeps the last in-car speed after the player leaves the
-            // vehicle.
+            // On foot, or with no car, the speed is 0.
+            velocity = 0;
             if (playerPed.isInVehicle())
               if (playerPed.CurrentVehicle.Exists())
                 velocity = playerPed.CurrentVehicle.Speed;
@@ -152,7 +152,7 @@ namespace TrainerMenuScript
                 spawndist = velocity * 10;
             
             if (spawndist >= VAR_REMOVEDIST)
-                spawndist = spawndist - 10;
+                spawndist = VAR_REMOVEDIST - 10;
 
             switch (direction)
             {

@@ -46,10 +46,14 @@ namespace TrainerMenuScript.Tests
 
             script.RaiseTick();
             AssertAt(new Vector3(0, 270, 0), World.Vehicles[1]);
-            // From the removal distance on, spawns come 10 closer.
+            // From the removal distance on, spawns come 10 inside it.
             Host.Player.CurrentVehicle.Speed = 30;
             script.RaiseTick();
-            AssertAt(new Vector3(0, 290, 0), World.Vehicles[3]);
+            AssertAt(new Vector3(0, 275, 0), World.Vehicles[3]);
+            // On foot, the last car's speed no longer counts.
+            Host.Player.CurrentVehicle = null;
+            script.RaiseTick();
+            AssertAt(new Vector3(0, 250, 0), World.Vehicles[5]);
         }
 
         [Fact]
